@@ -10,7 +10,6 @@ using System.Windows.Media;
 using System.Runtime.InteropServices;
 using ManagedCommon.Policies;
 using ManagedCommon.Windows;
-using Microsoft.Windows.Controls;
 using ManagedCommon.Utils.Tracing;
 using ManagedCommon.UserControls;
 using ManagedCommon;
@@ -22,11 +21,10 @@ using OLB_Workflow.WPF.Controls;
 using System.Windows.Media.Effects;
 using OLBUICustomControlLibrary.WPF.Controls;
 using OLBUICustomControlLibrary.WPF.ViewModel;
-using AliasesMgmt;
-using DataGridCell = Microsoft.Windows.Controls.DataGridCell;
-using DataGridRow = Microsoft.Windows.Controls.DataGridRow;
-using DataGridPreparingCellForEditEventArgs = Microsoft.Windows.Controls.DataGridPreparingCellForEditEventArgs;
-using DataGridCellsPresenter = Microsoft.Windows.Controls.Primitives.DataGridCellsPresenter;
+using DataGridCell = System.Windows.Controls.DataGridCell;
+using DataGridRow = System.Windows.Controls.DataGridRow;
+using DataGridPreparingCellForEditEventArgs = System.Windows.Controls.DataGridPreparingCellForEditEventArgs;
+using DataGridCellsPresenter = System.Windows.Controls.Primitives.DataGridCellsPresenter;
 
 
 namespace OLB_Workflow.WPF.View
@@ -622,7 +620,7 @@ namespace OLB_Workflow.WPF.View
                     // Column 0 is assumed to exist whenever there are items.
                     dGridTransactionDetails.ScrollIntoView(dGridTransactionDetails.Items[0], dGridTransactionDetails.Columns[0]);
                     dGridTransactionDetails.CurrentCell = new
-                                Microsoft.Windows.Controls.DataGridCellInfo(dGridTransactionDetails.Items[0],
+                                System.Windows.Controls.DataGridCellInfo(dGridTransactionDetails.Items[0],
                                                                           dGridTransactionDetails.Columns[0]);
                     // BeginEdit followed straight by CommitEdit makes the grid realise the current
                     // cell without leaving it in edit mode.

@@ -16,6 +16,7 @@ using OLB_Workflow.WPF.View;
 using OLBUICustomControlLibrary.WPF;
 using OLBUICustomControlLibrary.WPF.ViewModel;
 using ManagedCommon.ViewModel;
+using OLB_Workflow.WPF.Properties;
 
 namespace OLB_Workflow.WPF.ViewModel
 {

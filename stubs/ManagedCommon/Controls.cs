@@ -2,6 +2,7 @@
 // a plain progress bar and a split button that opens its menu below itself.
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 
 namespace ManagedCommon.Windows
 {
@@ -20,12 +21,24 @@ namespace ManagedCommon.UserControls
 {
     public class SplitButton : Button
     {
-        public ContextMenu DropDownContextMenu { get; set; }
+        private ContextMenu _dropDownContextMenu;
+
+        /// <summary>
+        /// The menu's DataContext follows the button's.
+        /// </summary>
+        public ContextMenu DropDownContextMenu
+        {
+            get { return _dropDownContextMenu; }
+            set
+            {
+                _dropDownContextMenu = value;
+                _dropDownContextMenu.SetBinding(DataContextProperty, new Binding("DataContext") { Source = this });
+            }
+        }
 
         protected override void OnClick()
         {
             base.OnClick();
-            DropDownContextMenu.DataContext = DataContext;
             DropDownContextMenu.PlacementTarget = this;
             DropDownContextMenu.Placement = PlacementMode.Bottom;
             DropDownContextMenu.IsOpen = true;

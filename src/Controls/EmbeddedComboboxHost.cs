@@ -40,9 +40,11 @@ namespace OLB_Workflow.WPF.Controls
         private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             EmbeddedCombobox combo = ((EmbeddedComboboxHost)d)._combo;
-            if (combo.Text != (string)e.NewValue)
+            // A row without a value shows an empty box, which does not count as an edit.
+            string text = (string)e.NewValue ?? string.Empty;
+            if (combo.Text != text)
             {
-                combo.Text = (string)e.NewValue;
+                combo.Text = text;
             }
         }
     }

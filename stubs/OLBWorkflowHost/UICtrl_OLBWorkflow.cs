@@ -69,7 +69,7 @@ public class UICtrl_OLBWorkflow
     /// </summary>
     public UserControl GetHostedPane(string payee, string account)
     {
-        if (_hostedPane == null)
+        if (_hostedPane == null || _hostedPane.IsDisposed)
         {
             _hostedPane = new UserControl();
             _payeeBox = new TextBox { Left = 10, Top = 10, Width = 300 };

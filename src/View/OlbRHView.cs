@@ -96,7 +96,11 @@ namespace OLB_Workflow.WPF.View
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
             if (bNoAlert)
+            {
+                OlbWorkflowView.ResetSelectedItem = true;
+                IsRHViewLoaded = false;
                 return;
+            }
 
             //Check the state of the RHS Tab and prompt user if transaction information changed
             UICtrl_OLBWorkflow olbWorkflow = OlbWorkflowModel.GetInstance().GetCurrentWorkflow();

@@ -38,7 +38,7 @@ namespace OLB_Workflow.WPF.View
         public static extern int SendMessage(IntPtr hwnd, int wMsg, IntPtr wParam, IntPtr lParam);
 
         [DllImport("user32.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
-        public static extern void mouse_event(uint dwFlags, long dx, long dy, long cButtons, long dwExtraInfo);
+        public static extern void mouse_event(uint dwFlags, uint dx, uint dy, uint cButtons, UIntPtr dwExtraInfo);
 
         //FTU 2024:- Constants are defined to show DTM2.0 popup
         private const int DTM_CAMPAIGN_ID_BANKFEED = 9999;

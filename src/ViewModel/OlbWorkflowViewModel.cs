@@ -905,9 +905,10 @@ namespace OLB_Workflow.WPF.ViewModel
             //Make txn type default to All Types if a color bar is clicked on
             _selectedTxnType = "All types";
             // The type field is written directly so that only the status setter below filters,
-            // once, with "All types" already set. If the status is unchanged, that setter does
-            // nothing and the list is not re-filtered.
+            // once, with "All types" already set. The status field is cleared so that the setter
+            // filters even when the bar's status is the one already selected.
             NotifyPropertyChanged("SelectedTxnType");
+            _selectedItemStatus = null;
             // Will cause the list to be filtered based on the color bar clicked.
             SelectedItemStatus = StatusExtensions.GetDescription(selectedStatus);
             // The date bounds are widened to the rows the bar filter left visible.

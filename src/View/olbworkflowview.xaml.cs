@@ -21,10 +21,7 @@ using OLB_Workflow.WPF.Controls;
 using System.Windows.Media.Effects;
 using OLBUICustomControlLibrary.WPF.Controls;
 using OLBUICustomControlLibrary.WPF.ViewModel;
-using DataGridCell = System.Windows.Controls.DataGridCell;
-using DataGridRow = System.Windows.Controls.DataGridRow;
-using DataGridPreparingCellForEditEventArgs = System.Windows.Controls.DataGridPreparingCellForEditEventArgs;
-using DataGridCellsPresenter = System.Windows.Controls.Primitives.DataGridCellsPresenter;
+using System.Windows.Controls.Primitives;
 
 
 namespace OLB_Workflow.WPF.View
@@ -197,15 +194,15 @@ namespace OLB_Workflow.WPF.View
             if (donotProcessGotFocusForProgrammaticKeyPress)
                 return;
 
-            if (sender is DataGridCell && (sender as DataGridCell).IsEnabled)
+            if (sender is DataGridCell cell && cell.IsEnabled)
             {
                 // Enters edit mode only the first time focus arrives at a given cell; focus coming
                 // back to the same cell leaves its editing state alone. The field is static, so it
                 // is shared by every instance of this view.
-                if ((sender as DataGridCell) != lastCellForIsEditing)
+                if (cell != lastCellForIsEditing)
                 {
-                    (sender as DataGridCell).IsEditing = true;
-                    lastCellForIsEditing = (sender as DataGridCell);
+                    cell.IsEditing = true;
+                    lastCellForIsEditing = cell;
                 }
             }
         }
@@ -225,7 +222,6 @@ namespace OLB_Workflow.WPF.View
 
             try
             {
-                var cellInfo = dGridTransactionDetails.CurrentCell;
                 if (dGridTransactionDetails.SelectedItem == null)
                 {
                     return;
@@ -473,9 +469,8 @@ namespace OLB_Workflow.WPF.View
                 return;
             }
 
-            if (sender is ComboBox)
+            if (sender is ComboBox cmb)
             {
-                ComboBox cmb = sender as ComboBox;
                 if (!cmb.IsDropDownOpen)
                 {
 
@@ -620,7 +615,7 @@ namespace OLB_Workflow.WPF.View
                     // Column 0 is assumed to exist whenever there are items.
                     dGridTransactionDetails.ScrollIntoView(dGridTransactionDetails.Items[0], dGridTransactionDetails.Columns[0]);
                     dGridTransactionDetails.CurrentCell = new
-                                System.Windows.Controls.DataGridCellInfo(dGridTransactionDetails.Items[0],
+                                DataGridCellInfo(dGridTransactionDetails.Items[0],
                                                                           dGridTransactionDetails.Columns[0]);
                     // BeginEdit followed straight by CommitEdit makes the grid realise the current
                     // cell without leaving it in edit mode.
@@ -764,9 +759,8 @@ namespace OLB_Workflow.WPF.View
         /// </summary>
         private void SplitButton_KeyDown(object sender, KeyEventArgs e)
         {
-            if (sender is ComboBox)
+            if (sender is ComboBox cmb)
             {
-                ComboBox cmb = sender as ComboBox;
                 if (!cmb.IsDropDownOpen)
                 {
                     isActionDropDownOpen = false;

@@ -586,13 +586,13 @@ namespace OLB_Workflow.WPF.View
 
         private void dGridTransactionDetails_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            OlbWorkflowViewModel view = DataContext as OlbWorkflowViewModel;
+            OlbWorkflowViewModel viewModel = DataContext as OlbWorkflowViewModel;
             // Any one of the three reset requests triggers a single reset, and all three are
             // cleared afterwards so that the next selection change does not repeat it.
-            if (view.SelectedIndexNeedsReset || ResetSelectedItem || dGridTransactionDetails.IsResetSelectionRequired)
+            if (viewModel.SelectedIndexNeedsReset || ResetSelectedItem || dGridTransactionDetails.IsResetSelectionRequired)
             {
                 ResetSelectedItemInGrid();
-                view.SelectedIndexNeedsReset = false;
+                viewModel.SelectedIndexNeedsReset = false;
                 ResetSelectedItem = false;
                 dGridTransactionDetails.IsResetSelectionRequired = false;
             }

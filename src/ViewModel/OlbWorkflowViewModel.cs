@@ -259,9 +259,9 @@ namespace OLB_Workflow.WPF.ViewModel
                 // The colour bar refreshes its total from this value, so the per-status counts
                 // must be set before this property.
                 InteractiveColorBarViewModel.CurrentInstance.UpdateTotalCount();
-                // SomeTxnLabel is derived from this field, so its change is announced here rather
+                // TotalTxnsLabel is derived from this field, so its change is announced here rather
                 // than one for this property.
-                NotifyPropertyChanged("SomeTxnLabel");
+                NotifyPropertyChanged("TotalTxnsLabel");
             }
         }
 
@@ -555,7 +555,7 @@ namespace OLB_Workflow.WPF.ViewModel
             }
         }
 
-        public String SomeTxnLabel
+        public String TotalTxnsLabel
         {
             get
             {
